@@ -38,10 +38,11 @@ public class IP_SubmitBtn : MonoBehaviour {
 
                 IAsyncResult ar = tcp.BeginConnect(ServerIP, 40780, null, null);
                 System.Threading.WaitHandle wh = ar.AsyncWaitHandle;
-                // This blocks the main thread for up to 1.5 s. On timeout it throws so that a
-                // timeout and a connect error reach the same message.
+                // This blocks the main thread for up to 1.5 s. On timeout it throws, and EndConnect
+                // throws on a refusal, so that a timeout and a connect error reach the same message.
                 if (wh.WaitOne(1500))
                 {
+                    tcp.EndConnect(ar);
                     Debug.Log("Server port 40780 is open");
                     // Pads the ID back to three digits, matching the form the server displays.
                     if (inp.text.Length == 1)

@@ -119,7 +119,7 @@ public class MapperFormatter : MonoBehaviour {
     }
 
     /// <summary>
-    /// The indices must match the dropdown's option order. F1 and F2 both select index 9.
+    /// The indices must match the dropdown's option order: F1 selects LMB (9) and F2 RMB (10).
     /// </summary>
     void UpdateGUIMap(VirtualKeyCode key)
     {
@@ -156,7 +156,7 @@ public class MapperFormatter : MonoBehaviour {
                 drop.value = 9;
                 break;
             case VirtualKeyCode.F2:
-                drop.value = 9;
+                drop.value = 10;
                 break;
             // Keys with no dropdown entry, such as ones typed by keyboard, only update the label
             // text.
