@@ -35,3 +35,35 @@ public class ServerTests
         }
     }
 }
+
+public class ServerStartTests
+{
+    [Fact]
+    public void ServerShowsItsIdListensAndTogglesTheDisableScreen()
+    {
+        using (Play server = new Play("ServerScene"))
+        {
+            server.Run(0.2f);
+            Assert.Matches("^(NOT CONNECTED TO NETWORK|ID: [0-9]{3})$", server.Get<UnityEngine.UI.Text>("IPText").text);
+            using (var ping = new System.Net.Sockets.TcpClient())
+                ping.Connect("127.0.0.1", 40780);
+            server.Type("Server ToggleEnabled");
+            Assert.NotNull(UnityEngine.GameObject.Find("DisableScreen"));
+        }
+    }
+
+    [Fact]
+    public void CursorOverlayAndHotspotFailuresAreLoggedAndTheServerGoesOn()
+    {
+        using (Play server = new Play("ServerScene"))
+        {
+            Assert.Contains("CursorOverride.exe", server.Type("Server UpdateCursor 1"));
+            Assert.Contains("Server.cursorArg = reddot.png center", server.Type("Server cursorArg"));
+            server.Type("Server UpdateCursor 2");
+            Assert.Contains("Server.cursorArg = classic.png right", server.Type("Server cursorArg"));
+            Assert.Contains("SwitchOnHotspot.bat", server.Type("Server StartHotspot"));
+            Assert.Contains("SwitchOffHotspot.bat", server.Type("Server StopHotspot"));
+            Assert.Contains("Left button down", server.Type("Server HandlePacket 0,0,112"));
+        }
+    }
+}
