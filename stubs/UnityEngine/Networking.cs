@@ -15,13 +15,9 @@ namespace UnityEngine.Networking
 
     public class ConnectionConfig
     {
-        internal List<QosType> channels = new List<QosType>();
+        byte channels;
 
-        public byte AddChannel(QosType value)
-        {
-            channels.Add(value);
-            return (byte)(channels.Count - 1);
-        }
+        public byte AddChannel(QosType value) { return channels++; }
     }
 
     public class HostTopology
@@ -130,8 +126,6 @@ namespace UnityEngine.Networking
                 {
                     receivedSize = System.Math.Min(next.data.Length, bufferSize);
                     System.Array.Copy(next.data, buffer, receivedSize);
-                    if (next.data.Length > bufferSize)
-                        error = (byte)NetworkError.MessageToLong;
                 }
                 return next.type;
             }

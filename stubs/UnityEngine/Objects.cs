@@ -179,18 +179,16 @@ namespace UnityEngine
         public int height;
     }
 
+    /// <summary>Nothing is drawn here, so no pixel is kept.</summary>
     public class Texture2D : Texture
     {
-        Color[] pixels;
-
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
-            pixels = new Color[width * height];
         }
 
-        public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
+        public void SetPixel(int x, int y, Color color) { }
         public void Apply() { }
     }
 

@@ -90,7 +90,6 @@ namespace UnityEngine
         {
             this.text = text;
             current = this;
-            Console.WriteLine("Keyboard open: " + textPlaceholder);
         }
     }
 
