@@ -125,10 +125,24 @@ public class ClientTests
             Assert.Same(main.audiosOnOff[1], main.audioImg.texture);
             Assert.DoesNotContain("Playing", phone.Type("MainCamera Button1Released"));
 
+            // Two-button popups with no callbacks show, and each halves the buttons from their full size.
+            DialogHandler dialog = phone.Get<DialogHandler>("Dialog");
+            Vector2 full = dialog.button1.GetComponent<RectTransform>().sizeDelta;
+            for (int i = 0; i < 2; i++)
+            {
+                dialog.StartCoroutine(dialog.Popup(0.1f, "Sure?", new[] { "Yes", "No" }, 0, null, null, 0, false, null));
+                phone.Run(0.5f);
+            }
+            Assert.DoesNotContain("Exception", phone.Printed());
+            Assert.Equal(full.x / 2 - 5, dialog.button1.GetComponent<RectTransform>().sizeDelta.x);
+
             phone.Type("MainCamera AboutBtnClicked");
             phone.Run(0.5f);
             Assert.Contains("Version 1.1", Text("DialogText"));
             Assert.Equal("OK", Text("DialogButton1Label"));
+            Assert.Null(GameObject.Find("DialogButton2"));
+            Assert.Equal(full, dialog.button1.GetComponent<RectTransform>().sizeDelta);
+            Assert.True(phone.Get<RawImage>("DialogBackground").raycastTarget);
             phone.Type("DialogButton1 OnPointerClick");
             Assert.Null(GameObject.Find("DialogBox"));
 

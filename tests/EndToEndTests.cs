@@ -101,9 +101,9 @@ public class EndToEndTests
     }
 
     [Fact]
-    public void SettingsAreSentToTheServer()
+    public void SettingsAreSentToTheServerEvenFromAPhoneWithDecimalCommas()
     {
-        var (server, phone) = Running.Connected();
+        var (server, phone) = Running.Connected("de_DE.UTF-8");
         using (server)
         using (phone)
         {

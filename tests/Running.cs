@@ -12,7 +12,7 @@ public class Running : IDisposable
     StringBuilder output = new StringBuilder();
     int seen;
 
-    public Running(string scene, string ip)
+    public Running(string scene, string ip, string language = null)
     {
         ProcessStartInfo start = new ProcessStartInfo("dotnet", "Player.dll " + scene)
         {
@@ -21,6 +21,8 @@ public class Running : IDisposable
             RedirectStandardOutput = true,
         };
         start.Environment["PLAYER_IP"] = ip;
+        if (language != null)
+            start.Environment["LANG"] = language;
         start.Environment["PLAYER_DATA"] = Directory.CreateTempSubdirectory().FullName;
         File.WriteAllText(Path.Combine(start.Environment["PLAYER_DATA"], "config.txt"), ",112,113,38,40,0");
         process = Process.Start(start);
@@ -28,12 +30,12 @@ public class Running : IDisposable
         process.BeginOutputReadLine();
     }
 
-    /// <summary>The server, and the phone connected to it with the server ID 1.</summary>
-    public static (Running server, Running phone) Connected()
+    /// <summary>The server, and the phone (in its language, if given) connected to it with the server ID 1.</summary>
+    public static (Running server, Running phone) Connected(string phoneLanguage = null)
     {
         Running server = new Running("ServerScene", "127.0.0.1");
         server.WaitFor("Server listening");
-        Running phone = new Running("ClientScene", "127.0.0.2");
+        Running phone = new Running("ClientScene", "127.0.0.2", phoneLanguage);
         phone.Type("IPInput text 1");
         phone.Type("SubmitButton OnPointerClick");
         phone.WaitFor("Toast: Connected To Server!");

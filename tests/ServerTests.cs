@@ -1,10 +1,12 @@
+using System.Globalization;
 using Xunit;
 
 public class ServerTests
 {
     [Fact]
-    public void EachKindOfPacketActsOnThePC()
+    public void EachKindOfPacketActsOnThePCWhateverItsDecimalSeparator()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         using (Play server = new Play("ServerScene"))
         {
             Assert.Contains("Pointer moved by 5,-5", server.Type("Server HandlePacket 0.5,0.5"));

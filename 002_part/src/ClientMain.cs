@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.IO;
+using System.Globalization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Collections;
 using UnityEngine.UI;
@@ -28,7 +29,7 @@ public class ClientMain : MonoBehaviour
 
     //ip, port and buffer size
     public string hostIP = string.Empty;
-    private int port = 80809;
+    private int port = 8080;
     private int bufferSize = 64;
 
     //client mode =1 for trackpad, default is gyroscope accelerator
@@ -174,12 +175,12 @@ public class ClientMain : MonoBehaviour
         }
         
         if(keyDown>0){
-            formatter.Serialize(stream, String.Format("{0},{1},{2}",y_axis, x_axis,(int)keyDown));
+            formatter.Serialize(stream, String.Format(CultureInfo.InvariantCulture, "{0},{1},{2}",y_axis, x_axis,(int)keyDown));
             // Clearing the key after sending makes each press go out once. Later packets carry
             // motion only until the release.
             keyDown = 0;
         }else if(keyUp>0){                
-            formatter.Serialize(stream, String.Format("{0},{1},{2}", 
+            formatter.Serialize(stream, String.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", 
                     y_axis,
                     x_axis,
                     -1*(int)keyUp));
@@ -188,7 +189,7 @@ public class ClientMain : MonoBehaviour
             formatter.Serialize(stream, String.Format("k,{0}",(int)keyboardKey));
             keyboardKey = '\0';
         }else{           
-            formatter.Serialize(stream, String.Format("{0},{1}", 
+            formatter.Serialize(stream, String.Format(CultureInfo.InvariantCulture, "{0},{1}", 
             y_axis,
             x_axis));
         }
@@ -212,7 +213,7 @@ public class ClientMain : MonoBehaviour
         byte[] buffer = new byte[bufferSize];
         Stream stream = new MemoryStream(buffer);
         BinaryFormatter formatter = new BinaryFormatter();
-        formatter.Serialize(stream, String.Format("u,{0},{1},{2}", sensitivity, smoothing, usingTrackpad==1?"t":" "));
+        formatter.Serialize(stream, String.Format(CultureInfo.InvariantCulture, "u,{0},{1},{2}", sensitivity, smoothing, usingTrackpad==1?"t":" "));
 
         NetworkTransport.Send(hostId, connectionId, channelId, buffer, bufferSize, out error);
         NetworkError e = (NetworkError)error;
@@ -226,7 +227,7 @@ public class ClientMain : MonoBehaviour
     /// each received DataEvent triggers exactly one SendSocketMessage.
     /// </summary>
     void FixedUpdate() {
-        // Disconnect sets connectionId to -1, which stops polling here.
+        // Disconnect and a DisconnectEvent set connectionId to -1, which stops polling here.
         if(connectionId <= 0) return;
 
         int recHostId;
@@ -260,6 +261,7 @@ public class ClientMain : MonoBehaviour
                 break;
             case NetworkEventType.DisconnectEvent:
                 sending = false;
+                connectionId = -1;
                 Toaster.MakeToast("Disconnected!");
 				NetworkTransport.RemoveHost(hostId);                
                 NetworkTransport.Shutdown();

@@ -15,6 +15,18 @@ public class DialogHandler : MonoBehaviour {
     //private stuff
     private Action b1Clicked;
     private Action b2Clicked;
+    //full sizes of the buttons and their labels, which a two button popup halves from
+    private Vector2 button1Size;
+    private Vector2 button2Size;
+    private Vector2 label1Size;
+    private Vector2 label2Size;
+
+    void Awake(){
+        button1Size = button1.GetComponent<RectTransform>().sizeDelta;
+        button2Size = button2.GetComponent<RectTransform>().sizeDelta;
+        label1Size = button1.GetComponentInChildren<Text>(true).GetComponent<RectTransform>().sizeDelta;
+        label2Size = button2.GetComponentInChildren<Text>(true).GetComponent<RectTransform>().sizeDelta;
+    }
 
     /// <summary>
     /// Hiding also turns off raycasts on the background so it no longer blocks touches underneath.
@@ -38,6 +50,7 @@ public class DialogHandler : MonoBehaviour {
     public IEnumerator Popup(float blendTime, string message, string[] buttonMsg, float loadingIndicatorTime, Action loadingFinished, Action[] buttonsPressed, 
     float autoCloseIn, bool fadeBackground, Action finished ){
         background.SetActive(true);
+        background.GetComponent<RawImage>().raycastTarget = true;
         dialog.SetActive(true);
         loadingIndicator.GetComponent<RectTransform>().localScale = new Vector3(0, 1,1);
 
@@ -50,6 +63,9 @@ public class DialogHandler : MonoBehaviour {
             if(buttonMsg.Length == 1){
                 button1.SetActive(true);
                 button1.GetComponentInChildren<Text>().text = buttonMsg[0];
+                button1.GetComponent<RectTransform>().sizeDelta = button1Size;
+                button1.GetComponentInChildren<Text>().gameObject.GetComponent<RectTransform>().sizeDelta = label1Size;
+                button2.SetActive(false);
                 if(buttonsPressed != null){
                     b1Clicked = buttonsPressed[0];
                 }
@@ -57,19 +73,21 @@ public class DialogHandler : MonoBehaviour {
             }else if(buttonMsg.Length == 2){
                 button1.SetActive(true);
                 button1.GetComponentInChildren<Text>().text = buttonMsg[0];
-                // The width is halved minus 5 from its current value so the two buttons sit side
-                // by side with a gap.
-                button1.GetComponent<RectTransform>().sizeDelta = new Vector2(button1.GetComponent<RectTransform>().sizeDelta.x/2 - 5, button1.GetComponent<RectTransform>().sizeDelta.y);
-                button1.GetComponentInChildren<Text>().gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(button1.GetComponentInChildren<Text>().gameObject.GetComponent<RectTransform>().sizeDelta.x, button1.GetComponentInChildren<Text>().gameObject.GetComponent<RectTransform>().sizeDelta.y/1.3f);
+                // The width is halved minus 5 from its full value so the two buttons sit side by
+                // side with a gap.
+                button1.GetComponent<RectTransform>().sizeDelta = new Vector2(button1Size.x/2 - 5, button1Size.y);
+                button1.GetComponentInChildren<Text>().gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(label1Size.x, label1Size.y/1.3f);
 
 
                 button2.SetActive(true);
                 button2.GetComponentInChildren<Text>().text = buttonMsg[1];
-                button2.GetComponent<RectTransform>().sizeDelta = new Vector2(button2.GetComponent<RectTransform>().sizeDelta.x/2 - 5, button2.GetComponent<RectTransform>().sizeDelta.y);
-                button2.GetComponentInChildren<Text>().gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(button2.GetComponentInChildren<Text>().gameObject.GetComponent<RectTransform>().sizeDelta.x, button2.GetComponentInChildren<Text>().gameObject.GetComponent<RectTransform>().sizeDelta.y/1.3f);
+                button2.GetComponent<RectTransform>().sizeDelta = new Vector2(button2Size.x/2 - 5, button2Size.y);
+                button2.GetComponentInChildren<Text>().gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(label2Size.x, label2Size.y/1.3f);
 
-                b1Clicked = buttonsPressed[0];
-                b2Clicked = buttonsPressed[1];
+                if(buttonsPressed != null){
+                    b1Clicked = buttonsPressed[0];
+                    b2Clicked = buttonsPressed[1];
+                }
                 
             }
             textObj.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 30);
@@ -82,6 +100,7 @@ public class DialogHandler : MonoBehaviour {
         }else{
             //make the dialog smaller and hide buttons
             button1.SetActive(false);
+            button2.SetActive(false);
             dialog.GetComponent<RectTransform>().sizeDelta = new Vector2(textObj.GetComponent<RectTransform>().sizeDelta.x + 50, textObj.GetComponent<RectTransform>().sizeDelta.y+100);
             //make sure textobj is centered
             textObj.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 5);

@@ -27,6 +27,11 @@ public class GUIConsoleController : MonoBehaviour
         Application.logMessageReceived += HandleLog;
     }
 
+    void OnDestroy()
+    {
+        Application.logMessageReceived -= HandleLog;
+    }
+
     public void ToggleEnabled()
     {
         guiEnabled = !guiEnabled;
@@ -111,7 +116,7 @@ public class GUIConsoleController : MonoBehaviour
             }
             if (GUILayout.Button("Close", GUILayout.Width(Screen.width / 5)))
             {
-                guiEnabled = false;
+                ToggleEnabled();
             }
             // The arrow buttons step the scroll view by 30 pixels per press.
             if (GUILayout.Button("⇓", GUILayout.Width(Screen.width / 10)))

@@ -194,7 +194,9 @@ public class MapperFormatter : MonoBehaviour {
 
         Debug.Log("Mapped to  " + currentMap.ToString());
 
-        UpdateText(true);
+        // UpdateText tells letter and digit keys by their VK_ names; a space or a mark keeps its
+        // whole key name.
+        UpdateText(false);
         
         yield return null;
     }

@@ -69,6 +69,9 @@ public class ServerGUI : MonoBehaviour
 
         if (netErr)
         {
+            // Forgetting the address makes it count as changed when the network comes back, so
+            // the ID is shown again.
+            ipAddress = "Ip not set";
             ipText.text = "NOT CONNECTED TO NETWORK";
             Debug.Log("Not connected to a wifi network. Please connect to a network to use mousedroid");
             return;

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using System;
 using System.IO;
+using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -21,7 +22,7 @@ public class ServerMain : MonoBehaviour
     private TcpListener pingListener;
 
     //ports and buffer size, as on the phone
-    private int port = 80809;
+    private int port = 8080;
     private int pingPort = 40780;
     private int bufferSize = 64;
 
@@ -136,8 +137,8 @@ public class ServerMain : MonoBehaviour
         string[] split = packet.Split(',');
         if (split[0] == "u")
         {
-            sensitivity = float.Parse(split[1]);
-            smoothing = float.Parse(split[2]);
+            sensitivity = float.Parse(split[1], CultureInfo.InvariantCulture);
+            smoothing = float.Parse(split[2], CultureInfo.InvariantCulture);
             usingTrackpad = split[3] == "t";
             Debug.Log(String.Format("Settings: sensitivity {0}, smoothing {1}, trackpad {2}", sensitivity, smoothing, usingTrackpad));
         }
@@ -151,7 +152,7 @@ public class ServerMain : MonoBehaviour
         }
         else
         {
-            Move(float.Parse(split[0]), float.Parse(split[1]));
+            Move(float.Parse(split[0], CultureInfo.InvariantCulture), float.Parse(split[1], CultureInfo.InvariantCulture));
             if (split.Length > 2)
             {
                 int key = int.Parse(split[2]);

@@ -1,5 +1,5 @@
 // Stand-in for the Unity transport layer, over UDP between processes on this machine. A host binds
-// the own address (PLAYER_IP) and the port's low 16 bits. The first byte of each datagram says
+// the own address (PLAYER_IP) and the port. The first byte of each datagram says
 // what it is: a connect request, its acceptance, data or a disconnect.
 using System.Collections.Generic;
 using System.Net;
@@ -55,7 +55,7 @@ namespace UnityEngine.Networking
         {
             try
             {
-                UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Parse(Network.player.ipAddress), port & 0xFFFF));
+                UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Parse(Network.player.ipAddress), port));
                 hosts.Add(new Host { udp = udp, maxConnections = topology.maxConnections });
                 return hosts.Count - 1;
             }
@@ -84,7 +84,7 @@ namespace UnityEngine.Networking
                 error = (byte)NetworkError.WrongHost;
                 return 0;
             }
-            IPEndPoint peer = new IPEndPoint(IPAddress.Parse(address), port & 0xFFFF);
+            IPEndPoint peer = new IPEndPoint(IPAddress.Parse(address), port);
             host.peers.Add(peer);
             error = Post(host, peer, ConnectRequest, null, 0);
             return host.peers.Count;

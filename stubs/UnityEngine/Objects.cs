@@ -40,15 +40,15 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
 
-        /// <summary>Depth first, on active objects only, the object itself first.</summary>
-        public T GetComponentInChildren<T>()
+        /// <summary>Depth first, on active objects only unless asked, the object itself first.</summary>
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            if (!activeInHierarchy)
+            if (!includeInactive && !activeInHierarchy)
                 return default(T);
             T found = GetComponent<T>();
             foreach (Transform child in transform.children)
                 if (found == null)
-                    found = child.gameObject.GetComponentInChildren<T>();
+                    found = child.gameObject.GetComponentInChildren<T>(includeInactive);
             return found;
         }
 
@@ -67,7 +67,7 @@ namespace UnityEngine
         public Transform transform { get { return gameObject.transform; } }
         public string tag { get { return gameObject.tag; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
     }
 
     public class Transform : Component
