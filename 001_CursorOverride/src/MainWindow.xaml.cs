@@ -24,9 +24,9 @@ namespace CursorOverride
         public MainWindow()
         {
             InitializeComponent();
-            string[] d = Environment.GetCommandLineArgs();
+            string[] args = Environment.GetCommandLineArgs();
             string pos = "";
-            string filenm = "";
+            string fileName = "";
 
             System.Windows.Forms.Timer myTimer = new System.Windows.Forms.Timer();
             // 20 ms gives about 50 position updates per second.
@@ -34,7 +34,7 @@ namespace CursorOverride
 
 
             // Element 0 is the program path, so 3 means exactly an image name and a position.
-            if (d.Length != 3)
+            if (args.Length != 3)
             {
                 WriteToConsole("\nIncorrect Number of Arguments! Specify Command Arguments:\n\nVolumeOverride imageFileName position\n\nWhere position is either 'left' , 'middle', or 'right'");
                 // Kill ends the process at once, so the rest of the constructor never runs with
@@ -43,9 +43,9 @@ namespace CursorOverride
             }
             else
             {
-                filenm = d[1];
-                pos = d[2];
-                WriteToConsole(d[2]);
+                fileName = args[1];
+                pos = args[2];
+                WriteToConsole(args[2]);
                 switch (pos)
                 {
                     case "left":
@@ -72,7 +72,7 @@ namespace CursorOverride
 
             // The relative path is looked up under an "images" folder, e.g. "arrow.png" becomes
             // "images/arrow.png".
-            BitmapImage src = new BitmapImage(new Uri(String.Format("images/{0}", filenm), UriKind.Relative));
+            BitmapImage src = new BitmapImage(new Uri(String.Format("images/{0}", fileName), UriKind.Relative));
  
             // A zero width is taken as an unreadable picture.
             if (src.Width == 0.0)
@@ -108,8 +108,8 @@ namespace CursorOverride
         void HandleTimerRight(Object source, System.EventArgs e)
         {
 
-            Left = (int)MouseOperations.GetCursorPosition().X;
-            Top= (int)MouseOperations.GetCursorPosition().Y;
+            Left = MouseOperations.GetCursorPosition().X;
+            Top= MouseOperations.GetCursorPosition().Y;
 
         }
 
@@ -118,26 +118,26 @@ namespace CursorOverride
         {
 
             // Puts the right edge on the pointer, e.g. X 500 and Width 64 give Left 436.
-            Left = (int)MouseOperations.GetCursorPosition().X - Width;
-            Top = (int)MouseOperations.GetCursorPosition().Y;
+            Left = MouseOperations.GetCursorPosition().X - Width;
+            Top = MouseOperations.GetCursorPosition().Y;
 
         }
 
         void HandleTimerMiddle(Object source, System.EventArgs e)
         {
 
-            Left = (int)MouseOperations.GetCursorPosition().X - Width / 2;
+            Left = MouseOperations.GetCursorPosition().X - Width / 2;
             // One pixel below the pointer; e.g. X 500 and Width 64 give Left 468.
-            Top = (int)MouseOperations.GetCursorPosition().Y +1;
+            Top = MouseOperations.GetCursorPosition().Y +1;
 
         }
 
         void HandleTimerCenter(Object source, System.EventArgs e)
         {
 
-            Left = (int)MouseOperations.GetCursorPosition().X - Width / 2;
+            Left = MouseOperations.GetCursorPosition().X - Width / 2;
             // E.g. a 64x32 image at pointer (500, 300) gets Left 468 and Top 284.
-            Top = (int)MouseOperations.GetCursorPosition().Y - Height / 2;
+            Top = MouseOperations.GetCursorPosition().Y - Height / 2;
 
         }
     }
