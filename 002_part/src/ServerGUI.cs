@@ -22,7 +22,7 @@ public class ServerGUI : MonoBehaviour
     Process cursorProcess;
     bool cursorRunning = false;
 
-    int cursorProc = -1;
+    int cursorProcessId = -1;
     string ipAddress = "Ip not set";
     string cursorArg = "hand.png right";
 
@@ -48,19 +48,19 @@ public class ServerGUI : MonoBehaviour
             // its own Wi-Fi subnet.
             if (adaptor.OperationalStatus == OperationalStatus.Up && adaptor.NetworkInterfaceType == NetworkInterfaceType.Wireless80211)
             {
-                foreach (UnicastIPAddressInformation hope in adaptor.GetIPProperties().UnicastAddresses)
+                foreach (UnicastIPAddressInformation unicastAddress in adaptor.GetIPProperties().UnicastAddresses)
                 {
-                    if (hope.Address.AddressFamily == AddressFamily.InterNetwork && (!IPAddress.IsLoopback(hope.Address)))
+                    if (unicastAddress.Address.AddressFamily == AddressFamily.InterNetwork && (!IPAddress.IsLoopback(unicastAddress.Address)))
                     {
                         netErr = false;
                         // An unchanged address returns early and skips the label update. The label
                         // still shows what an earlier call set.
-                        if (ipAddress == hope.Address.ToString())
+                        if (ipAddress == unicastAddress.Address.ToString())
                         {
                             return;
                         }
-                        Debug.Log("IP Changed: Old ip: " + ipAddress + "    New ip: " + hope.Address.ToString());
-                        ipAddress = hope.Address.ToString();
+                        Debug.Log("IP Changed: Old ip: " + ipAddress + "    New ip: " + unicastAddress.Address.ToString());
+                        ipAddress = unicastAddress.Address.ToString();
                         GetComponent<ServerMain>().RestartServer();
                     }
                 }
@@ -79,11 +79,11 @@ public class ServerGUI : MonoBehaviour
 
         try
         {
-            string giveIt = ipAddress.Split('.')[3];
-            while(giveIt.Length != 3)
-                giveIt = "0" + giveIt;
-            ipText.text = "ID: " + giveIt;
-            Debug.Log("--------------------------------\n*Server ID: " + giveIt+ "\n---------------------------------\n*use this id in the app");
+            string serverId = ipAddress.Split('.')[3];
+            while(serverId.Length != 3)
+                serverId = "0" + serverId;
+            ipText.text = "ID: " + serverId;
+            Debug.Log("--------------------------------\n*Server ID: " + serverId+ "\n---------------------------------\n*use this id in the app");
         }
         catch (Exception )
         {
@@ -175,7 +175,7 @@ public class ServerGUI : MonoBehaviour
             cursorProcess.StartInfo.Arguments = cursorArg;
 
             cursorProcess.Start();
-            cursorProc = cursorProcess.Id;
+            cursorProcessId = cursorProcess.Id;
             cursorRunning = true;
         }
     }
@@ -186,12 +186,11 @@ public class ServerGUI : MonoBehaviour
         {
             // Kills by the stored ID. If that process has already exited, no process is killed
             // here.
-            Process[] p = Process.GetProcesses();
-            foreach (Process pr in p)
+            foreach (Process process in Process.GetProcesses())
             {
-                if (pr.Id == cursorProc)
+                if (process.Id == cursorProcessId)
                 {
-                    pr.Kill();
+                    process.Kill();
                 }
             }
             cursorRunning = false;
