@@ -65,15 +65,15 @@ public class ClientGUI : MonoBehaviour {
 		StartCoroutine (GameObject.FindWithTag("Dialog").GetComponent<DialogHandler>().Popup(2f, "To connect to your PC, start the MouseDroidServer.exe, type the server ip into the app, and connect. Easy as pie.", new string[] { "Got it!" }, 5f, null, new Action[] { OfferHelp }, -1f, false, null));
 	}
 	private void OfferHelp(){
-		var a = NetworkInterface.GetIsNetworkAvailable ();
-		StartCoroutine (GameObject.FindWithTag("Dialog").GetComponent<DialogHandler>().Popup(2f, "If you need more help, click the 'help' button in the app and read the documentation. Have fun!", null, 5f, null, null, 4f, a, StartupRoutine));
+		var networkAvailable = NetworkInterface.GetIsNetworkAvailable ();
+		StartCoroutine (GameObject.FindWithTag("Dialog").GetComponent<DialogHandler>().Popup(2f, "If you need more help, click the 'help' button in the app and read the documentation. Have fun!", null, 5f, null, null, 4f, networkAvailable, StartupRoutine));
 	}
 	/// <summary>
 	/// Reschedules itself through the popup callback until a network is available.
 	/// </summary>
 	public void StartupRoutine(){
-		var a = NetworkInterface.GetIsNetworkAvailable ();
-		if (!a){
+		var networkAvailable = NetworkInterface.GetIsNetworkAvailable ();
+		if (!networkAvailable){
 			Debug.Log ("System offline! Conenct to online network on which the server is also connected to!");
 			StartCoroutine (GameObject.FindWithTag("Dialog").GetComponent<DialogHandler>().Popup(2f, "Uh oh, looks like you're not connected to a wifi network! Please read the documentation for offline connections.", null, 5f, null, null, 4f, true, StartupRoutine));
 		}
@@ -161,9 +161,9 @@ public class ClientGUI : MonoBehaviour {
 	 */
 	public void OnDragged(BaseEventData data){
 
-		PointerEventData d = (PointerEventData)data;
+		PointerEventData pointerData = (PointerEventData)data;
 		prevDelta = dragDelta;
-		dragDelta = d.delta;
+		dragDelta = pointerData.delta;
 	}
 	/// <summary>
 	/// A release within 0.1 s of the press counts as a click. A second press within 0.4 s of the

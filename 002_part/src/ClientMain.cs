@@ -183,7 +183,7 @@ public class ClientMain : MonoBehaviour
             formatter.Serialize(stream, String.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", 
                     y_axis,
                     x_axis,
-                    -1*(int)keyUp));
+                    -(int)keyUp));
             keyUp = 0;
         }else if(keyboardKey >0){
             formatter.Serialize(stream, String.Format("k,{0}",(int)keyboardKey));

@@ -37,29 +37,28 @@ public class ColorManager : MonoBehaviour {
 
 		
 		for(int c = 0; c < numberOfThemes; c++){
-			Theme tmp;
-			tmp = new Theme ();
-			tmp.t_colors = new List<Color>();
+			Theme theme = new Theme ();
+			theme.t_colors = new List<Color>();
 			//3 colors per theme		
 			for(int i = 0; i < 3; i++ ){
-				tmp.t_colors.Add(colorList[(c * 3) + i]);
+				theme.t_colors.Add(colorList[(c * 3) + i]);
 			}
-			themes.Add(tmp);
+			themes.Add(theme);
 		}
 
 		//create a dropdown list
 		foreach(Theme th in themes){
 			//create a single pixel texture from the first color in each theme
-			Texture2D tx = new Texture2D(1, 1);
-			tx.SetPixel(0, 0, th.t_colors[0]);
-			tx.Apply();
+			Texture2D texture = new Texture2D(1, 1);
+			texture.SetPixel(0, 0, th.t_colors[0]);
+			texture.Apply();
 			//create a sprite from this texture object
-			Sprite tmpsp = Sprite.Create(tx, new Rect(0f,0f,tx.width, tx.height), new Vector2(0,0));
+			Sprite sprite = Sprite.Create(texture, new Rect(0f,0f,texture.width, texture.height), new Vector2(0,0));
 			//create a dropdown entry from this sprite
-			Dropdown.OptionData d = new Dropdown.OptionData();
-			d.image = tmpsp;
+			Dropdown.OptionData option = new Dropdown.OptionData();
+			option.image = sprite;
 			//add this entry
-			dropdown.options.Add(d);
+			dropdown.options.Add(option);
 		}
 		//add the final rainbow theme
 		dropdown.options.Add(new Dropdown.OptionData(rainbowSpr));
@@ -121,16 +120,16 @@ public class ColorManager : MonoBehaviour {
 	/// selected.
 	/// </summary>
 	IEnumerator RainbowTheme(){
-		int th = 0;
+		int themeIdx = 0;
 		while(selectedThemeID == dropdown.options.Count-1){			
 			if(lerping){
 				yield return 0;
 			}
-			StartCoroutine(LerpColors(th));
-			th++;
-			// Wraps before the rainbow index itself, so th stays a valid index into themes.
-			if(th == dropdown.options.Count-1)
-				th = 0;
+			StartCoroutine(LerpColors(themeIdx));
+			themeIdx++;
+			// Wraps before the rainbow index itself, so themeIdx stays a valid index into themes.
+			if(themeIdx == dropdown.options.Count-1)
+				themeIdx = 0;
 			yield return new WaitForSeconds(1.5f);
 		}		
 	}

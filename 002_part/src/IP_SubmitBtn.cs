@@ -32,15 +32,14 @@ public class IP_SubmitBtn : MonoBehaviour {
             tcp.ReceiveTimeout = 1000;
             tcp.SendTimeout = 1000;
 
-            string ServerIP = myip.Substring(0, myip.Length - myip.Split('.')[3].Length) + inp.text.TrimStart('0');
+            string serverIP = myip.Substring(0, myip.Length - myip.Split('.')[3].Length) + inp.text.TrimStart('0');
             try
             {
 
-                IAsyncResult ar = tcp.BeginConnect(ServerIP, 40780, null, null);
-                System.Threading.WaitHandle wh = ar.AsyncWaitHandle;
+                IAsyncResult ar = tcp.BeginConnect(serverIP, 40780, null, null);
                 // This blocks the main thread for up to 1.5 s. On timeout it throws, and EndConnect
                 // throws on a refusal, so that a timeout and a connect error reach the same message.
-                if (wh.WaitOne(1500))
+                if (ar.AsyncWaitHandle.WaitOne(1500))
                 {
                     tcp.EndConnect(ar);
                     Debug.Log("Server port 40780 is open");
@@ -53,7 +52,7 @@ public class IP_SubmitBtn : MonoBehaviour {
                     {
                         inp.text = "0" + inp.text;
                     }
-                    Camera.main.GetComponent<ClientMain>().Connect(ServerIP);
+                    Camera.main.GetComponent<ClientMain>().Connect(serverIP);
 
                 }
                 else
@@ -64,7 +63,7 @@ public class IP_SubmitBtn : MonoBehaviour {
             catch (Exception)
             {
                 Toaster.MakeToast("Timeout: Cannot Find Server! Make sure it is online and accessible!");
-                Debug.Log("Cannot find pc " + ServerIP + " running mousedroid server. Make sure that server is online");
+                Debug.Log("Cannot find pc " + serverIP + " running mousedroid server. Make sure that server is online");
             }
             tcp.Close();
         }

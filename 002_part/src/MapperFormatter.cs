@@ -180,17 +180,16 @@ public class MapperFormatter : MonoBehaviour {
     IEnumerator ChooseByKeyboard()
     {
         Debug.Log("launching board");
-        TouchScreenKeyboard tt = new TouchScreenKeyboard(string.Empty, TouchScreenKeyboardType.ASCIICapable, false, false, false, true, "Type a single key you want to map");
+        TouchScreenKeyboard keyboard = new TouchScreenKeyboard(string.Empty, TouchScreenKeyboardType.ASCIICapable, false, false, false, true, "Type a single key you want to map");
         // Polls once per frame until at least one character has been typed.
-        while (tt.text.Length < 1)
+        while (keyboard.text.Length < 1)
         {
             yield return null;
         }
-        char C = tt.text[0];
-        C = char.ToUpper(C);
+        char typed = char.ToUpper(keyboard.text[0]);
         // Uses the uppercase character code as the key code, which lines up with the VK codes for
         // A–Z and 0–9.
-        currentMap = (VirtualKeyCode)C;
+        currentMap = (VirtualKeyCode)typed;
 
         Debug.Log("Mapped to  " + currentMap.ToString());
 
